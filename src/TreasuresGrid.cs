@@ -1,0 +1,5 @@
+using DG.Tweening;
+
+using UnityEngine;
+
+public class TreasuresGrid : UIGrid {}
