@@ -29,6 +29,7 @@ public class Roulette : MonoBehaviour {
 	public float _screenWidth;
 	public float _distance;
 	public float rouletteSpeed;
+	public string rouletteFileName = "treasures.json";
 
 	public GameObject regularGiftsGO;
 	public GameObject randomRewardsGO;
@@ -158,7 +159,7 @@ public class Roulette : MonoBehaviour {
 	public IEnumerator _LoadRouletteDrop(){
 		print (1);
 
-		WWW requestRouletteRewards = new WWW("file://H:\\GIT\\Treasure Simulator DOTA 2\\Assets\\AllTreasuresTXT\\treasures.json");
+		WWW requestRouletteRewards = new WWW(Application.streamingAssetsPath + "/" + rouletteFileName);
 		yield return requestRouletteRewards;
 		print (2);
 		if (!string.IsNullOrEmpty(requestRouletteRewards.error)) {
