@@ -243,6 +243,9 @@ public static class Play
         UILabel label = go.GetComponent< UILabel >();
         if ( label != null && label.text.Length > 0 )
             text.Append( "  " ).Append( go.name ).Append( ": " ).Append( LabelText( label ) ).Append( "\n" );
+        UIInput input = go.GetComponent< UIInput >();
+        if ( input != null )
+            text.Append( "  " ).Append( go.name ).Append( ": " ).Append( input.value ).Append( "\n" );
         for ( int i = 0; i < go.transform.childCount; i++ )
             Lines( go.transform.GetChild( i ).gameObject, text );
     }
@@ -256,14 +259,25 @@ public static class Play
         UILabel label = go.GetComponent< UILabel >();
         if ( label != null && label.text.Length > 0 )
             parts.Add( LabelText( label ) );
+        UISprite sprite = go.GetComponent< UISprite >();
+        if ( sprite != null && ( sprite.spriteName.Length > 0 || !White( sprite.color ) ) )
+            parts.Add( ( sprite.spriteName + Colour( sprite.color ) ).Trim() );
         for ( int i = 0; i < go.transform.childCount; i++ )
             Fragments( go.transform.GetChild( i ).gameObject, parts );
     }
 
     private static string LabelText( UILabel label )
     {
-        Color c = label.color;
-        bool white = c.r >= 0.999f && c.g >= 0.999f && c.b >= 0.999f;
-        return label.text.Replace( "\n", " " ) + ( white ? "" : " (#" + c.ToHex().Substring( 0, 6 ) + ")" );
+        return label.text.Replace( "\n", " " ) + Colour( label.color );
+    }
+
+    private static bool White( Color c )
+    {
+        return c.r >= 0.999f && c.g >= 0.999f && c.b >= 0.999f;
+    }
+
+    private static string Colour( Color c )
+    {
+        return White( c ) ? "" : " (#" + c.ToHex().Substring( 0, 6 ) + ")";
     }
 }

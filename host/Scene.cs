@@ -153,7 +153,6 @@ public class Scene
 
         // Main panels, named as SetPanel and WaitForMainPanelAnimation compare them.
         UIPanel shop = gc.shop = Panel( root, "Shop", true );
-        UIPanel menu = gc.menu = Panel( root, "Menu", true );
         UIPanel opener = gc.treasureOpener = Panel( root, "TreasureOpener", false );
         TreasureOpener to = treasureOpener = Add< TreasureOpener >( opener.gameObject );
         UIPanel inventory = gc.inventory = Panel( root, "Inventory", false );
@@ -162,6 +161,7 @@ public class Scene
         gc.loadingScreen = Panel( root, "LoadingScreen", false );
         Label( gc.loadingScreen.gameObject, "Loading", "Loading..." );
         UIPanel donate = gc.donate = Panel( root, "Donate", false );
+        UIPanel menu = gc.menu = Panel( root, "Menu", true );
 
         // Sub panels.
         UIPanel accept = gc.acceptItemsPanel = SubPanel( "AcceptItemsPanel" );

@@ -147,7 +147,7 @@ public class Player : MonoBehaviour
             return;
         }
 
-        string _jsonAES = ExtensionMethods.AES.Decrypt(_jsonSource, "");
+        string _jsonAES = ExtensionMethods.AES.Decrypt(_jsonSource, "YOUR_ENCRYPTION_KEY");
         string _jsonBase64 = ExtensionMethods.Base64.Decode(_jsonAES);
         _JSONRoot = MiniJSON.JsonDecode(_jsonBase64) as Hashtable;
         print(_jsonBase64);
