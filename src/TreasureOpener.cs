@@ -307,6 +307,8 @@ public class TreasureOpener : MonoBehaviour {
 		{
 			_rareAnimatedAlphas[i].alpha = 0f;
 		}
+		// The rare view goes back to the first page with the page index.
+		_centerOnChild.CenterOn (rarePages [0].transform);
 	}
 
 	/// <summary>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +38,26 @@ public abstract class SceneTest : IDisposable
     {
         Play.Run( scene, command, line => log.WriteLine( line ) );
         return Play.Screen( scene );
+    }
+
+    // Taps without running the frames after it, to see what starts playing.
+    protected void TapOnly( string name )
+    {
+        Play.Tap( Play.Find( scene, name, Play.Tappable ) );
+    }
+
+    // A prize as the rolls hand it to the inventory.
+    protected void Win( string type, int id )
+    {
+        MyDictionary prize = new MyDictionary();
+        prize.Add( type, id );
+        scene.player.AddItemInInventory( new List< MyDictionary > { prize } );
+    }
+
+    // The lines of one panel on the screen.
+    protected static List< string > Panel( string screen, string name )
+    {
+        return screen.Split( '\n' ).SkipWhile( l => l != "== " + name + " ==" ).Skip( 1 ).TakeWhile( l => !l.StartsWith( "==" ) ).Select( l => l.Trim() ).Where( l => l.Length > 0 ).ToList();
     }
 
     public void Dispose()
