@@ -22,7 +22,7 @@ public static class Play
         switch ( verb )
         {
             case "":
-                return true;
+                break;
             case "quit":
                 Engine.Pause();
                 return false;
