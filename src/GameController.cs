@@ -278,6 +278,9 @@ public class GameController : MonoBehaviour
                 menu.gameObject.GetComponent< Animation >().Play( "FadeOut" );
                 _currentPanel.gameObject.GetComponent< Animation >().Play( "FadeOut" );
                 break;
+            case "Inventory":
+                _currentPanel.gameObject.GetComponent< Animation >().Play( "FadeOut" );
+                break;
             case "Roulette":
                 _currentPanel.gameObject.GetComponent< Animation >().Play( "FadeOut" );
                 break;
