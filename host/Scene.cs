@@ -121,6 +121,19 @@ public class Scene
         return panel;
     }
 
+    // The colour swatches of a profile sub panel; each passes its sprite's colour to method.
+    private void ColourChoices( GameObject panel, string method )
+    {
+        string[] names = { "White", "Red", "Green", "Blue", "Gold" };
+        Color[] colours = { Rgb( 255, 255, 255 ), Rgb( 230, 57, 70 ), Rgb( 42, 157, 143 ), Rgb( 69, 123, 157 ), Rgb( 233, 196, 106 ) };
+        for ( int i = 0; i < colours.Length; i++ )
+        {
+            UISprite choice = Sprite( panel, method + " " + names[ i ], "colour" );
+            choice.color = colours[ i ];
+            Button( choice.gameObject, player, method, P( choice, "color" ) );
+        }
+    }
+
     private void Close( UIPanel panel )
     {
         Button( panel.gameObject, "Close", gameController, "SetSubstateByGoName", P( null ) );
@@ -460,25 +473,13 @@ public class Scene
         pl.changeAvatarGlowAvatar = Sprite( gp, "Avatar" );
         pl.changeAvatarGlow = Sprite( gp, "AvatarGlow", "avatar_glow" );
         pl.changeAvatarGlowIcon = Sprite( gp, "Icon", "glow_icon" );
-        string[] colourNames = { "White", "Red", "Green", "Blue", "Gold" };
-        Color[] colours = { Rgb( 255, 255, 255 ), Rgb( 230, 57, 70 ), Rgb( 42, 157, 143 ), Rgb( 69, 123, 157 ), Rgb( 233, 196, 106 ) };
-        for ( int i = 0; i < colours.Length; i++ )
-        {
-            UISprite choice = Sprite( gp, "ChangeAvatarGlow " + colourNames[ i ], "colour" );
-            choice.color = colours[ i ];
-            Button( choice.gameObject, pl, "ChangeAvatarGlow", P( choice, "color" ) );
-        }
+        ColourChoices( gp, "ChangeAvatarGlow" );
         Close( glowPanel );
 
         GameObject bp = backgroundPanel.gameObject;
         pl.backgroundColorOnBackgroundPanel = Sprite( bp, "Background", "background" );
         pl.changeBackgroundAvatarGlow = Sprite( bp, "AvatarGlow", "avatar_glow" );
-        for ( int i = 0; i < colours.Length; i++ )
-        {
-            UISprite choice = Sprite( bp, "ChangeBackgroundColor " + colourNames[ i ], "colour" );
-            choice.color = colours[ i ];
-            Button( choice.gameObject, pl, "ChangeBackgroundColor", P( choice, "color" ) );
-        }
+        ColourChoices( bp, "ChangeBackgroundColor" );
         Close( backgroundPanel );
 
         GameObject lp = language.gameObject;
@@ -508,7 +509,7 @@ public class Scene
         pl.nickname = "Player";
         pl._money = 100f;
         pl.avatarSpriteName = "avatar_1";
-        pl.glowColor = colours[ 0 ];
+        pl.glowColor = Rgb( 255, 255, 255 );
         pl.backgroundColor = Rgb( 38, 70, 83 );
         pl.avatars.AddRange( new[] { pl.shopAvatar, pl.profileAvatar, pl.changeAvatar, pl.changeAvatarGlowAvatar } );
         pl.avatarsGlows.AddRange( new[] { pl.shopAvatarGlow, pl.profileAvatarGlow, pl.changeAvatarGlow, pl.changeAvatarAvatarGlow, pl.changeAvatarGlowIcon, pl.changeBackgroundAvatarGlow } );

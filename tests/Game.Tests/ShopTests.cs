@@ -118,15 +118,21 @@ public class ShopTests : SceneTest
         Assert.DoesNotContain( "AcceptItemsPanel", screen );
     }
 
-    [Fact]
-    public void ARollInARareBandGivesThatGiftAndOneRegularGift()
+    // Opens the Iron Chest, whose one very rare gift is item 5, with that band's chance.
+    private List< MyDictionary > OpenIronChest( float chanceOfVeryRare )
     {
         Start();
-        scene.treasureOpener.chanceOfVeryRare = 0.99f;
+        scene.treasureOpener.chanceOfVeryRare = chanceOfVeryRare;
         Do( "tap 2" );
         Random.InitState( 1 );
         Do( "tap OpenTreasure" );
-        List< MyDictionary > prizes = scene.treasureOpener.prizes;
+        return scene.treasureOpener.prizes;
+    }
+
+    [Fact]
+    public void ARollInARareBandGivesThatGiftAndOneRegularGift()
+    {
+        List< MyDictionary > prizes = OpenIronChest( 0.99f );
         Assert.Equal( 2, prizes.Count );
         Assert.Equal( 5, prizes[ 0 ][ "item" ] );
         Assert.Contains( prizes[ 1 ][ "item" ], new[] { 2, 3, 4 } );
@@ -135,12 +141,7 @@ public class ShopTests : SceneTest
     [Fact]
     public void ARollPastTheRareBandsGivesARegularGiftAlone()
     {
-        Start();
-        scene.treasureOpener.chanceOfVeryRare = 0.0001f;
-        Do( "tap 2" );
-        Random.InitState( 1 );
-        Do( "tap OpenTreasure" );
-        List< MyDictionary > prizes = scene.treasureOpener.prizes;
+        List< MyDictionary > prizes = OpenIronChest( 0.0001f );
         Assert.Single( prizes );
         Assert.Contains( prizes[ 0 ][ "item" ], new[] { 2, 3, 4 } );
     }
@@ -151,9 +152,9 @@ public class ShopTests : SceneTest
         Start();
         scene.player._money = 5f;
         Do( "tap 4" );
-        Play.Tap( Play.Find( scene, "OpenTreasure", Play.Tappable ) );
+        TapOnly( "OpenTreasure" );
         Assert.True( scene.treasureOpener.notEnoughMoneyAnim.IsPlaying( "NotEnoughGold" ) );
-        Play.Settle();
+        Do( "" );
         Assert.Equal( 5f, scene.player.GetMoney() );
         Assert.Empty( scene.player.inventory );
         Assert.Equal( GameController.SubState.None, scene.gameController.GetSubState() );
