@@ -9,7 +9,6 @@ public class UIGrid : MonoBehaviour
     public enum Sorting
     {
         None,
-        Alphabetic,
         ReverseAlphabetic
     }
 
@@ -22,9 +21,7 @@ public class UIGrid : MonoBehaviour
         List< Transform > list = new List< Transform >();
         for ( int i = 0; i < transform.childCount; i++ )
             list.Add( transform.GetChild( i ) );
-        if ( sorting == Sorting.Alphabetic )
-            list.Sort( ( a, b ) => string.CompareOrdinal( a.name, b.name ) );
-        else if ( sorting == Sorting.ReverseAlphabetic )
+        if ( sorting == Sorting.ReverseAlphabetic )
             list.Sort( ( a, b ) => string.CompareOrdinal( b.name, a.name ) );
         return list;
     }

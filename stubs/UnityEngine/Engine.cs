@@ -231,7 +231,7 @@ namespace UnityEngine
             Coroutine c = new Coroutine { owner = owner, routine = routine };
             if ( !owner.gameObject.activeInHierarchy )
             {
-                Debug.LogError( "Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!" );
+                Debug.LogError( "Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!" );
                 c.done = true;
                 return c;
             }

@@ -52,11 +52,6 @@ namespace UnityEngine
             return Engine.Instantiate( original );
         }
 
-        public static void Destroy( Object obj )
-        {
-            Engine.Destroy( obj );
-        }
-
         public static void DestroyImmediate( Object obj )
         {
             Engine.Destroy( obj );
@@ -155,11 +150,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public void SetParent( Transform newParent )
-        {
-            SetParent( newParent, true );
         }
 
         // No world space is kept, so the local position stays whichever way worldPositionStays is.
