@@ -125,7 +125,7 @@ public class NavigationTests : SceneTest
     public void RateUsOpensAfterItsMinutesAndTheStorePageClosesIt()
     {
         Start();
-        Engine.RunSeconds( 179f );
+        Engine.RunSeconds( 179.5f );
         Assert.Equal( GameController.SubState.None, scene.gameController.GetSubState() );
         Assert.Contains( "== RateUsPanel ==", Do( "wait 1" ) );
         Assert.DoesNotContain( "RateUsPanel", Do( "tap ShowRateUsSite" ) );
