@@ -80,12 +80,7 @@ public class RouletteTests : SceneTest
         Start();
         scene.player._money = 4f;
         Do( "tap Top" );
-        TapOnly( "SpinRoulette" );
-        Assert.True( scene.roulette.notEnoughMoneyAnim.IsPlaying( "NotEnoughGold" ) );
-        Do( "" );
-        Assert.Equal( 4f, scene.player.GetMoney() );
-        Assert.Empty( scene.player.inventory );
+        AssertOnlyTheWarning( "SpinRoulette", scene.roulette.notEnoughMoneyAnim );
         Assert.False( scene.roulette.faderOnSpin.activeSelf );
-        Assert.Equal( GameController.SubState.None, scene.gameController.GetSubState() );
     }
 }

@@ -46,6 +46,18 @@ public abstract class SceneTest : IDisposable
         Play.Tap( Play.Find( scene, name, Play.Tappable ) );
     }
 
+    // Taps a paying button without the money for it: only the warning plays, nothing else changes.
+    protected void AssertOnlyTheWarning( string button, Animation warning )
+    {
+        float money = scene.player.GetMoney();
+        TapOnly( button );
+        Assert.True( warning.IsPlaying( "NotEnoughGold" ) );
+        Do( "" );
+        Assert.Equal( money, scene.player.GetMoney() );
+        Assert.Empty( scene.player.inventory );
+        Assert.Equal( GameController.SubState.None, scene.gameController.GetSubState() );
+    }
+
     // A prize as the rolls hand it to the inventory.
     protected void Win( string type, int id )
     {

@@ -152,12 +152,7 @@ public class ShopTests : SceneTest
         Start();
         scene.player._money = 5f;
         Do( "tap 4" );
-        TapOnly( "OpenTreasure" );
-        Assert.True( scene.treasureOpener.notEnoughMoneyAnim.IsPlaying( "NotEnoughGold" ) );
-        Do( "" );
-        Assert.Equal( 5f, scene.player.GetMoney() );
-        Assert.Empty( scene.player.inventory );
-        Assert.Equal( GameController.SubState.None, scene.gameController.GetSubState() );
+        AssertOnlyTheWarning( "OpenTreasure", scene.treasureOpener.notEnoughMoneyAnim );
     }
 
     [Fact]
