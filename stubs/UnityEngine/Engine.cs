@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List< GameObject > objects = new List< GameObject >();
         private static readonly List< MonoBehaviour > _behaviours = new List< MonoBehaviour >();
         private static readonly List< Coroutine > _coroutines = new List< Coroutine >();
-        private static readonly Dictionary< string, MethodInfo > _messages = new Dictionary< string, MethodInfo >();
+        private static readonly Dictionary< (Type, string), MethodInfo > _messages = new Dictionary< (Type, string), MethodInfo >();
 
         internal static double time;
         internal static KeyCode? pressedKey, keyDown;
@@ -204,12 +204,11 @@ namespace UnityEngine
         private static void Send( MonoBehaviour b, string message )
         {
             Type type = b.GetType();
-            string key = type.FullName + "." + message;
             MethodInfo method;
-            if ( !_messages.TryGetValue( key, out method ) )
+            if ( !_messages.TryGetValue( ( type, message ), out method ) )
             {
                 method = type.GetMethod( message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null );
-                _messages[ key ] = method;
+                _messages[ ( type, message ) ] = method;
             }
             if ( method != null )
             {
