@@ -220,24 +220,17 @@ public static class Play
             }
             return;
         }
-        if ( go.GetComponent< UIRouletteGift >() != null )
-        {
-            text.Append( "  " ).Append( go.name ).Append( " @ " ).Append( go.transform.localPosition.x.ToString( "0" ) );
-            List< string > inner = new List< string >();
-            Fragments( go, inner );
-            text.Append( inner.Count > 0 ? " " + string.Join( " | ", inner ) : "" ).Append( "\n" );
-            return;
-        }
-        if ( Tappable( go ) || go.GetComponent< UISprite >() != null )
+        // A widget with its parts on one line: a roulette gift with its place on the strip, what
+        // takes a tap first in brackets, a sprite after its name.
+        bool gift = go.GetComponent< UIRouletteGift >() != null;
+        if ( gift || Tappable( go ) || go.GetComponent< UISprite >() != null )
         {
             List< string > parts = new List< string >();
             Fragments( go, parts );
-            if ( Tappable( go ) )
-                parts[ 0 ] = parts[ 0 ] + ( parts.Count > 1 ? " " + parts[ 1 ] : "" );
-            if ( Tappable( go ) && parts.Count > 1 )
-                parts.RemoveAt( 1 );
-            if ( parts.Count > 0 )
-                text.Append( "  " ).Append( Tappable( go ) ? "" : go.name + ": " ).Append( string.Join( " | ", parts ) ).Append( "\n" );
+            string head = gift ? go.name + " @ " + go.transform.localPosition.x.ToString( "0" ) : Tappable( go ) ? parts[ 0 ] : go.name + ":";
+            IEnumerable< string > rest = !gift && Tappable( go ) ? parts.Skip( 1 ) : parts;
+            if ( gift || parts.Count > 0 )
+                text.Append( "  " ).Append( ( head + " " + string.Join( " | ", rest ) ).TrimEnd() ).Append( "\n" );
             return;
         }
         UILabel label = go.GetComponent< UILabel >();

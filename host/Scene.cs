@@ -172,7 +172,6 @@ public class Scene
         UIPanel top = gc.top = Panel( root, "Roulette", false );
         UIPanel profile = gc.profile = Panel( root, "Profile", false );
         gc.loadingScreen = Panel( root, "LoadingScreen", false );
-        Label( gc.loadingScreen.gameObject, "Loading", "Loading..." );
         UIPanel donate = gc.donate = Panel( root, "Donate", false );
         UIPanel menu = gc.menu = Panel( root, "Menu", true );
 
@@ -312,7 +311,7 @@ public class Scene
         to.noRandomRewards = Label( op, "NoRandomRewards", "No random rewards" );
         GameObject giftsView = Go( "Gifts", op );
         to.scrollView = Add< UIScrollView >( giftsView );
-        to.verticalScrollBar = to.scrollView.verticalScrollBar = Add< UIScrollBar >( Go( "ScrollBar", op ) );
+        to.scrollView.verticalScrollBar = Add< UIScrollBar >( Go( "ScrollBar", op ) );
         to.grid = Add< UIGrid >( Go( "Grid", giftsView ) );
         GameObject rareView = Go( "RareGifts", op );
         to.giftsRare = Add< UIScrollView >( rareView );
@@ -357,7 +356,6 @@ public class Scene
         GameObject ac = accept.gameObject;
         Button( ac, "AnimateAcceptItemsShow", to, "AnimateAcceptItemsShow" );
         to.acceptItemsAnim = ac.GetComponent< Animation >();
-        to.recievedTextLabel = Label( ac, "Received", "You received" );
         to.raritySprite = Sprite( ac, "RaritySprite" );
         Animated( to.raritySprite.gameObject );
         to.prizeSprite = Sprite( ac, "PrizeSprite" );
@@ -368,12 +366,10 @@ public class Scene
         to.labelsGO = Animated( labels );
         to.nameLabel = Label( labels, "Name" );
         to.rarityLabel = Label( labels, "Rarity" );
-        to.slotLabel = Label( labels, "Slot" );
 
         GameObject acr = acceptRoulette.gameObject;
         Button( acr, "AnimateAcceptItemsShow", ro, "AnimateAcceptItemsShow" );
         ro.acceptItemsAnim = acr.GetComponent< Animation >();
-        Label( acr, "Received", "You received" );
         ro.raritySprite = Sprite( acr, "RaritySprite" );
         ro.raritySpriteAnim = Animated( ro.raritySprite.gameObject );
         ro.prizeSprite = Sprite( acr, "PrizeSprite" );

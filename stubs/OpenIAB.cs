@@ -71,7 +71,6 @@ namespace OnePF
     public static class OpenIAB
     {
         public const int BILLING_RESPONSE_RESULT_USER_CANCELED = 1;
-        private static readonly Dictionary< string, string > _skus = new Dictionary< string, string >();
         private static bool _paid;
 
         public static void SetPaidForTests( bool paid )
@@ -79,9 +78,9 @@ namespace OnePF
             _paid = paid;
         }
 
+        // There is no store whose SKUs to map.
         public static void mapSku( string sku, string storeName, string storeSku )
         {
-            _skus[ storeName + "/" + sku ] = storeSku;
         }
 
         public static void init( Options options )

@@ -153,24 +153,16 @@ namespace UnityEngine
                     Send( b, "OnDisable" );
                 }
                 if ( !active )
-                    _coroutines.ForEach( co => { if ( co.owner == b ) co.done = true; } );
+                    StopCoroutines( b );
             }
             foreach ( Transform child in go.transform.children.ToArray() )
                 Refresh( child.gameObject );
         }
 
-        internal static void Destroy( Object obj )
+        internal static void Destroy( GameObject go )
         {
-            if ( ReferenceEquals( obj, null ) || obj.destroyed )
+            if ( ReferenceEquals( go, null ) || go.destroyed )
                 return;
-            GameObject go = obj as GameObject;
-            if ( go == null )
-            {
-                Component c = ( Component ) obj;
-                c.gameObject.components.Remove( c );
-                Forget( c );
-                return;
-            }
             go.transform.Detach();
             DestroyTree( go );
         }
@@ -196,7 +188,7 @@ namespace UnityEngine
                     Send( b, "OnDisable" );
                 }
                 _behaviours.Remove( b );
-                _coroutines.ForEach( co => { if ( co.owner == b ) co.done = true; } );
+                StopCoroutines( b );
             }
             c.destroyed = true;
         }
@@ -237,6 +229,11 @@ namespace UnityEngine
             _coroutines.Add( c );
             c.Advance();
             return c;
+        }
+
+        private static void StopCoroutines( MonoBehaviour owner )
+        {
+            _coroutines.ForEach( co => { if ( co.owner == owner ) co.done = true; } );
         }
 
         internal static void StopCoroutine( MonoBehaviour owner, IEnumerator routine )
@@ -294,11 +291,9 @@ namespace UnityEngine
 
         // Copies a GameObject with its children and the serialized fields of each component;
         // references into the copied hierarchy point at the copy, as in Unity.
-        internal static Object Instantiate( Object original )
+        internal static GameObject Instantiate( GameObject source )
         {
-            GameObject source = original as GameObject ?? ( ( Component ) original ).gameObject;
             Dictionary< Object, Object > map = new Dictionary< Object, Object >();
-            bool playing = Application.isPlaying;
             GameObject copy = CloneTree( source, null, map );
             foreach ( KeyValuePair< Object, Object > pair in map )
             {
@@ -306,11 +301,11 @@ namespace UnityEngine
                 if ( from == null || from is Transform )
                     continue;
                 foreach ( FieldInfo f in SerializedFields( from.GetType() ) )
-                    f.SetValue( pair.Value, CopyValue( f.GetValue( from ), f.FieldType, map ) );
+                    f.SetValue( pair.Value, CopyValue( f.GetValue( from ), map ) );
             }
             copy.name = source.name + "(Clone)";
             copy.SetActive( source.activeSelf );
-            return original is GameObject ? copy : map[ original ];
+            return copy;
         }
 
         private static GameObject CloneTree( GameObject source, Transform parent, Dictionary< Object, Object > map )
@@ -341,7 +336,7 @@ namespace UnityEngine
             return go;
         }
 
-        private static object CopyValue( object value, Type type, Dictionary< Object, Object > map )
+        private static object CopyValue( object value, Dictionary< Object, Object > map )
         {
             if ( value == null )
                 return null;
@@ -353,7 +348,7 @@ namespace UnityEngine
                 Array from = ( Array ) value;
                 Array to = Array.CreateInstance( t.GetElementType(), from.Length );
                 for ( int i = 0; i < from.Length; i++ )
-                    to.SetValue( CopyValue( from.GetValue( i ), t.GetElementType(), map ), i );
+                    to.SetValue( CopyValue( from.GetValue( i ), map ), i );
                 return to;
             }
             if ( IsList( t ) )
@@ -361,14 +356,14 @@ namespace UnityEngine
                 IList from = ( IList ) value;
                 IList to = ( IList ) Activator.CreateInstance( t );
                 foreach ( object item in from )
-                    to.Add( CopyValue( item, t.GetGenericArguments()[ 0 ], map ) );
+                    to.Add( CopyValue( item, map ) );
                 return to;
             }
             if ( IsPlainSerializable( t ) )
             {
                 object to = Activator.CreateInstance( t );
                 foreach ( FieldInfo f in t.GetFields( BindingFlags.Instance | BindingFlags.Public ) )
-                    f.SetValue( to, CopyValue( f.GetValue( value ), f.FieldType, map ) );
+                    f.SetValue( to, CopyValue( f.GetValue( value ), map ) );
                 return to;
             }
             return value;

@@ -49,12 +49,12 @@ namespace UnityEngine
 
         public static Object Instantiate( Object original )
         {
-            return Engine.Instantiate( original );
+            return Engine.Instantiate( ( GameObject ) original );
         }
 
         public static void DestroyImmediate( Object obj )
         {
-            Engine.Destroy( obj );
+            Engine.Destroy( ( GameObject ) obj );
         }
     }
 

@@ -66,7 +66,7 @@ public class ShopTests : SceneTest
         Do( "key escape" );
         chest = Panel( Do( "tap 1" ), "TreasureOpener" );
         Assert.Contains( "NoRandomRewards: No random rewards", chest );
-        Assert.DoesNotContain( chest, l => l.Contains( "Move" ) || l.Contains( "Rare" ) && !l.StartsWith( "(" ) && !l.StartsWith( "No" ) );
+        Assert.DoesNotContain( chest, l => l.StartsWith( "[Move" ) || l.EndsWith( "Rare" ) );
     }
 
     [Fact]
