@@ -278,9 +278,6 @@ public class GameController : MonoBehaviour
                 menu.gameObject.GetComponent< Animation >().Play( "FadeOut" );
                 _currentPanel.gameObject.GetComponent< Animation >().Play( "FadeOut" );
                 break;
-            case "Inventory":
-                _currentPanel.gameObject.GetComponent< Animation >().Play( "FadeOut" );
-                break;
             case "Roulette":
                 _currentPanel.gameObject.GetComponent< Animation >().Play( "FadeOut" );
                 break;

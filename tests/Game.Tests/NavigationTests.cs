@@ -16,10 +16,9 @@ public class NavigationTests : SceneTest
         Start();
         GameController gc = scene.gameController;
         TapOnly( "Inventory" );
-        Assert.True( Anim( gc.shop ).IsPlaying( "FadeOut" ) );
+        Assert.False( Anim( gc.shop ).isPlaying );
         Engine.Step();
         Assert.Equal( -270f, gc.currentWindowSprite.localPosition.x, 2 );
-        Engine.RunSeconds( 0.5f );
         Assert.True( Anim( gc.inventory ).IsPlaying( "FadeIn" ) );
         string screen = Do( "" );
         Assert.Contains( "== Inventory ==", screen );
