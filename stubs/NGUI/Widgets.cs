@@ -52,5 +52,10 @@ public class AnimatedAlpha : MonoBehaviour
 
 public static class Localization
 {
-    public static string language = "English";
+    // Kept in PlayerPrefs under "Language", so it lasts to the next start; English when absent.
+    public static string language
+    {
+        get { return PlayerPrefs.HasKey( "Language" ) ? PlayerPrefs.GetString( "Language" ) : "English"; }
+        set { PlayerPrefs.SetString( "Language", value ); }
+    }
 }

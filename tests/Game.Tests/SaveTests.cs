@@ -17,7 +17,7 @@ public class SaveTests : SceneTest
         Start();
         foreach ( string command in new[] { "tap Profile", "tap ChangeNickname", "type NicknameInput Alice", "tap ChangeNickName", "tap Close",
             "tap ChangeAvatarGlowColor", "tap ChangeAvatarGlow Red", "tap Close", "tap BackgroundColor", "tap ChangeBackgroundColor Green", "tap Close",
-            "tap ChangeAvatar", "tap ChangeAvatar avatar_31", "tap Close", "tap TurnOnOffSound", "tap Shop", "tap 1", "tap OpenTreasure" } )
+            "tap ChangeAvatar", "tap ChangeAvatar avatar_31", "tap Close", "tap ChangeLanguage", "tap Rus", "tap Close", "tap TurnOnOffSound", "tap Shop", "tap 1", "tap OpenTreasure" } )
             Do( command );
         Win( "item", 6 );
         Win( "item", 6 );
@@ -36,6 +36,7 @@ public class SaveTests : SceneTest
         Assert.All( pl.backgroundColorSprites, sprite => Assert.Equal( "2A9D8FFF", sprite.color.ToHex() ) );
         Assert.All( pl.avatars, sprite => Assert.Equal( "avatar_31", sprite.spriteName ) );
         Assert.Equal( ( false, true ), ( pl.sound, scene.gameController.soundSource.mute ) );
+        Assert.Equal( ( "Русский", "lang_ru" ), ( Localization.language, pl.languageSprite.spriteName ) );
         Assert.True( scene.myUnityAds.nextIn.gameObject.activeSelf );
         Assert.False( scene.myUnityAds.watchVideoAndGetMoneyLabel.gameObject.activeSelf );
         Assert.Matches( "^0[23]:[0-5][0-9]$", scene.myUnityAds.timing.text );
