@@ -22,7 +22,6 @@ public abstract class SceneTest : IDisposable
         Application.persistentDataPath = data;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         OnePF.OpenIAB.SetPaidForTests( false );
-        Localization.language = "English";
         UnityEngine.Random.InitState( 7 );
     }
 
