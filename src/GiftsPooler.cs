@@ -61,6 +61,7 @@ public class GiftsPooler : MonoBehaviour
         {
             GameObject obj = NGUITools.AddChild( parent, pooledObjectsType );
             NGUITools.SetActive( obj, false );
+            UIEventListener.Get( obj.transform.GetChild( 0 ).gameObject ).onClick += treasureOpener.ShowItemInfo;
 
             print( "Grow" );
 
@@ -86,8 +87,8 @@ public class GiftsPooler : MonoBehaviour
     }
 
     /// <summary>
-    /// Click handlers are added every time the component is enabled, so an object enabled twice
-    /// gets ShowItemInfo called twice per click. Objects added later by growth get no handler here.
+    /// Click handlers are added when the component is enabled and removed when it is disabled.
+    /// Objects added later by growth get theirs when they are made.
     /// </summary>
     private void OnEnable()
     {
@@ -102,5 +103,10 @@ public class GiftsPooler : MonoBehaviour
     private void OnDisable()
     {
         instance = null;
+
+        for ( int i = 0; i < pooledObjects.Count; i++ )
+        {
+            UIEventListener.Get( pooledObjects[ i ].transform.GetChild( 0 ).gameObject ).onClick -= treasureOpener.ShowItemInfo;
+        }
     }
 }

@@ -130,7 +130,7 @@ public class Player : MonoBehaviour
         else if (PlayerPrefs.HasKey("defaultPlayer"))
         {
             _jsonSource = PlayerPrefs.GetString("defaultPlayer");
-            print(_JSONRoot.ContainsKey("inventory"));
+            print(_JSONRoot != null && _JSONRoot.ContainsKey("inventory"));
         }
         else
         {
@@ -339,17 +339,17 @@ public class Player : MonoBehaviour
                     if (inventory[j].GetType() == typeof(Set))
                     {
                         _currentInventoryItemGO.GetComponent<UISprite>().atlas = Sets.instance.atlases[(inventory[j].id - 1) / Sets.instance.setsOnOneAtlas];
-                        UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
+                        UIEventListener.Get(_currentInventoryItemGO).onClick = FullFillItemInfo;
                     }
                     else if (inventory[j].GetType() == typeof(Item))
                     {
                         _currentInventoryItemGO.GetComponent<UISprite>().atlas = Items.instance.atlases[(inventory[j].id - 1) / Items.instance.itemsOnOneAtlas];
-                        UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
+                        UIEventListener.Get(_currentInventoryItemGO).onClick = FullFillItemInfo;
                     }
                     else if (inventory[j].GetType() == typeof(Treasure))
                     {
                         _currentInventoryItemGO.GetComponent<UISprite>().atlas = Treasures.instance.atlases[(inventory[j].id - 1) / Treasures.instance.treasuresOnOneAtlas];
-                        UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
+                        UIEventListener.Get(_currentInventoryItemGO).onClick = FullFillItemInfo;
                     }
                     _currentInventoryItemGO.GetComponent<UISprite>().spriteName = inventory[j].image;
                     _currentInventoryItemGO.transform.GetChild(0).GetComponent<UILabel>().text = inventory[j].count.ToString();
@@ -647,17 +647,17 @@ public class Player : MonoBehaviour
             _newJSONItem.Add("count", inventory[i].count.ToString());
             if (inventory[i] is Set)
             {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = Sets.instance.atlases[(inventory[i].id - 1) / Sets.instance.setsOnOneAtlas];
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = Sets.instance.atlases[(inventory[i].id - 1) / Sets.instance.setsOnOneAtlas];
                 _newJSONItem.Add("type", "set");
             }
             else if (inventory[i] is Item)
             {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = Items.instance.atlases[(inventory[i].id - 1) / Items.instance.itemsOnOneAtlas];
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = Items.instance.atlases[(inventory[i].id - 1) / Items.instance.itemsOnOneAtlas];
                 _newJSONItem.Add("type", "item");
             }
             else if (inventory[i] is Treasure)
             {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = Treasures.instance.atlases[(inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas];
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = Treasures.instance.atlases[(inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas];
                 _newJSONItem.Add("type", "treasure");
             }
             _JSONInventory.Add(_newJSONItem);
@@ -679,7 +679,10 @@ public class Player : MonoBehaviour
             inventory.Clear();
             
         }
+        InventoryItemsPooler.instance.DeleteAllInventoryItemsGO();
+        InventoryItemsPooler.instance.FullFillPooledObjects();
         NGUITools.DestroyChildren(inventoryItemsScrollView.transform);
+        _inventoryItemsGO = new List<GameObject>();
         _JSONInventory.Clear();
         string _json = MiniJSON.JsonEncode(_JSONRoot);
     }
@@ -957,17 +960,17 @@ public class Player : MonoBehaviour
             if (inventory[i] is Set)
             {
                 _currentInventoryItemGO.GetComponent<UISprite>().atlas = Sets.instance.atlases[(inventory[i].id - 1) / Sets.instance.setsOnOneAtlas];
-                UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
+                UIEventListener.Get(_currentInventoryItemGO).onClick = FullFillItemInfo;
             }
             else if (inventory[i] is Item)
             {
                 _currentInventoryItemGO.GetComponent<UISprite>().atlas = Items.instance.atlases[(inventory[i].id - 1) / Items.instance.itemsOnOneAtlas];
-                UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
+                UIEventListener.Get(_currentInventoryItemGO).onClick = FullFillItemInfo;
             }
             else if (inventory[i] is Treasure)
             {
                 _currentInventoryItemGO.GetComponent<UISprite>().atlas = Treasures.instance.atlases[(inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas];
-                UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
+                UIEventListener.Get(_currentInventoryItemGO).onClick = FullFillItemInfo;
             }
             _currentInventoryItemGO.GetComponent<UISprite>().spriteName = inventory[i].image;
             _currentInventoryItemGO.transform.GetChild(0).GetComponent<UILabel>().text = inventory[i].count.ToString();

@@ -57,6 +57,8 @@ public class EditorToolsTests : SceneTest
         scene.player.ClearInventory();
         Assert.Empty( scene.player.inventory );
         Assert.Equal( 0, scene.player.inventoryItemsScrollView.transform.childCount );
+        Win( "item", 2 );
+        Assert.Contains( "[Leather Boots] item_2 | 1 | $0.75 | (#B0C3D9) | line_common | [OpenTreasure]", Panel( Do( "tap Inventory" ), "Inventory" ) );
     }
 
     [Fact]

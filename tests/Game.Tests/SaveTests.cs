@@ -56,6 +56,16 @@ public class SaveTests : SceneTest
     }
 
     [Fact]
+    public void ADefaultProfileAloneLoads()
+    {
+        string json = "{\"inventory\":[{\"type\":\"item\",\"id\":\"5\",\"count\":\"2\"}],\"player\":{\"nickname\":\"Guest\",\"money\":\"50\",\"avatarSpriteName\":\"avatar_1\"}}";
+        UnityEngine.PlayerPrefs.SetString( "defaultPlayer", ExtensionMethods.AES.Encrypt( ExtensionMethods.Base64.Encode( json ), "YOUR_ENCRYPTION_KEY" ) );
+        Start();
+        Assert.Equal( ( "Guest", "$50" ), ( scene.player.shopNicknameLabel.text, scene.player.shopMoneyLabel.text ) );
+        Assert.Equal( new[] { "[Silver Ring] item_5 | 2 | $3.50 | (#4B69FF) | line_rare | [OpenTreasure]" }, Inventory() );
+    }
+
+    [Fact]
     public void TheRewardedAdCountIsResetSixHoursAfterTheLastAd()
     {
         Start();

@@ -86,10 +86,14 @@ public class ShopTests : SceneTest
     public void TappingAGiftShowsItsInfoAndTheBackKeyClosesIt()
     {
         Start();
+        scene.giftsPooler.enabled = false;
+        scene.giftsPooler.enabled = true;
         Do( "tap 4" );
         List< string > info = Panel( Do( "tap Mystic Staff" ), "ItemInfoPanel" );
         Assert.Equal( new[] { "Sprite: item_7", "Name: Mystic Staff", "Rarity: Mythical (#8847FF)", "Cost: $8", "[Close]" }, info );
         Assert.DoesNotContain( "ItemInfoPanel", Do( "key escape" ) );
+        Do( "tap Hunter Bow" );
+        Assert.Single( log.ToString().Split( '\n' ), l => l.StartsWith( "Open item info: Hunter Bow" ) );
     }
 
     [Fact]
