@@ -328,10 +328,10 @@ public class InventoryItems : MonoBehaviour {
         if (!contains) {
             print("NEt escho");
             // Count already includes the new entry, so a new page opens when the new entry's
-            // 1-based position is a multiple of itemsOnPage. For example, the 20th entry with 20
-            // per page gets a page of its own.
-            if (player.inventory.Count % itemsOnPage == 0) {
-                if (player.inventory.Count > 0) {
+            // 0-based index is a multiple of itemsOnPage, as in AddInventoryItemsOnScene. For
+            // example, the 21st entry with 20 per page starts the second page.
+            if ((player.inventory.Count - 1) % itemsOnPage == 0) {
+                if (player.inventory.Count > 1) {
                     _currentPage.GetComponent<UIGrid>().Reposition();
                     print("Execute");
                 }
@@ -357,6 +357,7 @@ public class InventoryItems : MonoBehaviour {
                 itemsHashtable.Add("type", "treasure");
             }
             _currentInventoryItemGO.GetComponent<UISprite>().spriteName = entity.image;
+            UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
             _currentPage.GetComponent<UIGrid>().Reposition();
 
             _inventoryItemsGO.Add(_currentInventoryItemGO);
@@ -414,8 +415,8 @@ public class InventoryItems : MonoBehaviour {
             if (!contains) {
                 // A first entry always gets a page. That covers an empty inventory, where no
                 // current page exists yet.
-                if (player.inventory.Count == 1 || player.inventory.Count % itemsOnPage == 0) {
-                    if (player.inventory.Count % itemsOnPage == 0) {
+                if ((player.inventory.Count - 1) % itemsOnPage == 0) {
+                    if (player.inventory.Count > 1) {
                         _currentPage.GetComponent<UIGrid>().Reposition();
                         print("Execute");
                     }
@@ -443,6 +444,7 @@ public class InventoryItems : MonoBehaviour {
                     itemsHashtable.Add("type", "treasure");
                 }
                 _currentInventoryItemGO.GetComponent<UISprite>().spriteName = entity.image;
+                UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
                 _currentPage.GetComponent<UIGrid>().Reposition();
 
                 _inventoryItemsGO.Add(_currentInventoryItemGO);
@@ -472,34 +474,37 @@ public class InventoryItems : MonoBehaviour {
             itemsHashtable.Add("id", player.inventory[i].id.ToString());
             itemsHashtable.Add("count", player.inventory[i].count.ToString());
             if (player.inventory[i] is Set) {
-                // This uses _currentInventoryItemGO, the most recently placed tile, so it needs at
-                // least one tile to exist.
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Sets.instance.atlases[(player.inventory[i].id - 1) / Sets.instance.setsOnOneAtlas]);
+                // Each entry's own tile, which the tile list keeps at the same index.
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = (Sets.instance.atlases[(player.inventory[i].id - 1) / Sets.instance.setsOnOneAtlas]);
                 itemsHashtable.Add("type", "set");
             } else if (player.inventory[i] is Item) {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Items.instance.atlases[(player.inventory[i].id - 1) / Items.instance.itemsOnOneAtlas]);
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = (Items.instance.atlases[(player.inventory[i].id - 1) / Items.instance.itemsOnOneAtlas]);
                 itemsHashtable.Add("type", "item");
             } else if (player.inventory[i] is Treasure) {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Treasures.instance.atlases[(player.inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas]);
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = (Treasures.instance.atlases[(player.inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas]);
                 itemsHashtable.Add("type", "treasure");
             }
             _JSONInventory.Add(itemsHashtable);
         }
         print("Save");
         string json = MiniJSON.JsonEncode(_JSONRoot);
-        // Writes into streamingAssetsPath. _LoadInventory reads from _inventoryPath, so both paths
-        // must point at the same file for a save to be read back.
-        File.WriteAllText(Application.streamingAssetsPath + "/" + inventoryItemsFileName, json);
+        // Writes into persistentDataPath, which stays writable on a device. _LoadInventory reads
+        // from _inventoryPath, so both paths must point at the same file for a save to be read back.
+        File.WriteAllText(Application.persistentDataPath + "/" + inventoryItemsFileName, json);
     }
 
     /// <summary>
-    /// Empties the in-memory list, the JSON array and the scroll view's children. It does not write
-    /// to disk.
+    /// Empties the in-memory list, the JSON array, the scroll view's children and the tile and page
+    /// lists, and rebuilds the tile pool. It does not write to disk.
     /// </summary>
     public void ClearInventory() {
         if(player.inventory != null)
             player.inventory.Clear();
+        InventoryItemsPooler.instance.DeleteAllInventoryItemsGO();
+        InventoryItemsPooler.instance.FullFillPooledObjects();
         NGUITools.DestroyChildren(inventoryItemsScrollView.transform);
+        _inventoryItemsGO = new List<GameObject>();
+        _pages = null;
         _JSONInventory.Clear();
         string json = MiniJSON.JsonEncode(_JSONRoot);
     }
