@@ -18,14 +18,14 @@ public class GameController : MonoBehaviour
     #region Public variables
 
     [Header( "Rare colors" )]
-    public Color commonColor = new Color(176, 195, 217);
-    public Color uncommonColor = new Color( 94, 152, 217);
-    public Color rareColor = new Color( 75, 105, 255);
-    public Color mythicalColor = new Color(136, 71, 255);
-    public Color legendaryColor = new Color(211, 44, 230);
-    public Color ancientColor = new Color(235, 75, 75);
-    public Color immortalColor = new Color(228, 174, 51);
-    public Color arcanaColor = new Color(136, 71, 255);
+    public Color commonColor = new Color(176f / 255, 195f / 255, 217f / 255);
+    public Color uncommonColor = new Color(94f / 255, 152f / 255, 217f / 255);
+    public Color rareColor = new Color(75f / 255, 105f / 255, 255f / 255);
+    public Color mythicalColor = new Color(136f / 255, 71f / 255, 255f / 255);
+    public Color legendaryColor = new Color(211f / 255, 44f / 255, 230f / 255);
+    public Color ancientColor = new Color(235f / 255, 75f / 255, 75f / 255);
+    public Color immortalColor = new Color(228f / 255, 174f / 255, 51f / 255);
+    public Color arcanaColor = new Color(136f / 255, 71f / 255, 255f / 255);
 
     [Header("Main panels")]
     public UIPanel shop;
@@ -328,7 +328,7 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                NGUITools.SetActive( _currentPanel.gameObject, false );
+                NGUITools.SetActive( panel.gameObject, false );
             }
 
             panel.Refresh();

@@ -107,6 +107,7 @@ public class MyUnityAds : MonoBehaviour
                 Player.instance.countOfRewardedAd = 0;
             }
             NGUITools.SetActive(nextIn.gameObject, false);
+            NGUITools.SetActive(timing.gameObject, false);
             NGUITools.SetActive(watchVideoAndGetMoneyLabel.gameObject, true);
             StopCoroutine(CheckAdTime());
         }

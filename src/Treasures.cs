@@ -116,7 +116,7 @@ public void AddTreasuresOnScene(int numOfPages)
             _currentTreasureGO.transform.SetParent(_currentPage.transform, false);
             NGUITools.SetActive(_currentTreasureGO, true);
             _currentTreasureGO.name = treasuresList[i].id.ToString();
-            _currentTreasureGO.GetComponent<UISprite>().atlas = atlases[0];
+            _currentTreasureGO.GetComponent<UISprite>().atlas = atlases[(treasuresList[i].id - 1)/treasuresOnOneAtlas];
             _currentTreasureGO.GetComponent<UISprite>().spriteName = treasuresList[i].image;
             _currentTreasureGO.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text = treasuresList[i].name;
             _currentTreasureGO.transform.GetChild(0).GetChild(1).GetComponent<UILabel>().text = "$" + treasuresList[i].cost;
@@ -127,7 +127,7 @@ public void AddTreasuresOnScene(int numOfPages)
 		
 public void AddTreasuresOnScene()
 {
-    _pages = null;
+    _pages = new List<GameObject>();
     int treasuresOnCurrentPage = 0;
 
     if (treasuresScrollView.gameObject.transform.childCount == 0)
@@ -157,9 +157,10 @@ public void AddTreasuresOnScene()
                         _currentTreasureGO = NGUITools.AddChild(_currentPage, treasureV2Prefab);
                         break;
                 }
+                _currentTreasureGO.transform.SetParent(_currentPage.transform, false);
                 
                 _currentTreasureGO.name = treasuresList[i].id.ToString();
-                _currentTreasureGO.GetComponent<UISprite>().atlas = atlases[treasuresList[i].id/treasuresOnOneAtlas];
+                _currentTreasureGO.GetComponent<UISprite>().atlas = atlases[(treasuresList[i].id - 1)/treasuresOnOneAtlas];
                 _currentTreasureGO.GetComponent<UISprite>().spriteName = treasuresList[i].image;
                 _currentTreasureGO.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text = treasuresList[i].name;
                 _currentTreasureGO.transform.GetChild(0).GetChild(1).GetComponent<UILabel>().text = "$" + treasuresList[i].cost;
@@ -196,9 +197,10 @@ public void AddTreasuresOnScene()
                         _currentTreasureGO = NGUITools.AddChild(_currentPage, treasureV2Prefab);
                             break;
                 }
+                _currentTreasureGO.transform.SetParent(_currentPage.transform, false);
                 
                 _currentTreasureGO.name = treasuresList[i].id.ToString();
-                _currentTreasureGO.GetComponent<UISprite>().atlas = atlases[treasuresList[i].id/treasuresOnOneAtlas];
+                _currentTreasureGO.GetComponent<UISprite>().atlas = atlases[(treasuresList[i].id - 1)/treasuresOnOneAtlas];
                 _currentTreasureGO.GetComponent<UISprite>().spriteName = treasuresList[i].image;
                 _currentTreasureGO.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text = treasuresList[i].name;
                 _currentTreasureGO.transform.GetChild(0).GetChild(1).GetComponent<UILabel>().text = "$" + treasuresList[i].cost;
@@ -426,7 +428,7 @@ public class TreasuresByHighCost : Comparer<Treasure> {
 			
 			for (int i=0; i < _treasuresForSort.Count; i++) 
 			{
-				_allTreasuresGO[i].GetComponent<UISprite>().atlas = atlases[_treasuresForSort[i].id/treasuresOnOneAtlas];
+				_allTreasuresGO[i].GetComponent<UISprite>().atlas = atlases[(_treasuresForSort[i].id - 1)/treasuresOnOneAtlas];
 				_allTreasuresGO[i].GetComponent<UISprite>().spriteName = _treasuresForSort[i].image;
 				_allTreasuresGO[i].transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text = _treasuresForSort[i].name;
 				_allTreasuresGO[i].transform.GetChild(0).GetChild(1).GetComponent<UILabel>().text = "$"+_treasuresForSort[i].cost;
@@ -444,7 +446,7 @@ public class TreasuresByHighCost : Comparer<Treasure> {
 			
 			for (int i=0; i < _treasuresForSort.Count; i++) 
 			{
-				_allTreasuresGO[i].GetComponent<UISprite>().atlas = atlases[_treasuresForSort[i].id/treasuresOnOneAtlas];
+				_allTreasuresGO[i].GetComponent<UISprite>().atlas = atlases[(_treasuresForSort[i].id - 1)/treasuresOnOneAtlas];
 				_allTreasuresGO[i].GetComponent<UISprite>().spriteName = _treasuresForSort[i].image;
 				_allTreasuresGO[i].transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text = _treasuresForSort[i].name;
 				_allTreasuresGO[i].transform.GetChild(0).GetChild(1).GetComponent<UILabel>().text = "$"+_treasuresForSort[i].cost;
