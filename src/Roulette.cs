@@ -83,7 +83,7 @@ public class Roulette : MonoBehaviour {
 	/// there. With 8 previews and a width of 200 it is 0, 200, and so on up to 1400.
 	/// </summary>
 	void Start () {
-		_startTargetDistance = Mathf.FloorToInt (Random.Range (0, _previewsList.Count)) * _screenWidth;
+		_startTargetDistance = Random.Range (0, _previewsList.Count) * _screenWidth;
 		_distance = voidObjForDistance.transform.localPosition.x;
 		_deltaDistance = _distance;
 		_passedDistance = 0f;
@@ -91,7 +91,7 @@ public class Roulette : MonoBehaviour {
 		AddRouletteRewardOnScene (0);
 		// The same handler is also passed to the tween's OnComplete, so a broadcast of this
 		// message runs the end-of-spin steps again.
-		Messenger.AddListener ("RouletteSpinEnd", OnRouletteSpinEnd);
+		Messenger.AddListener (GameEvents.RouletteSpinEnd, OnRouletteSpinEnd);
 	}
 
 	void Update(){
@@ -126,13 +126,13 @@ public class Roulette : MonoBehaviour {
 
 		// The loop covers about Count slots centred on the current index. (Count + 1) / 2 is
 		// integer division, so with 5 previews i runs from -3 to 2.
-		for (int i = -Mathf.FloorToInt((_previewsList.Count + 1) / 2); i < Mathf.FloorToInt((_previewsList.Count + 1) / 2); i++) {
+		for (int i = -((_previewsList.Count + 1) / 2); i < (_previewsList.Count + 1) / 2; i++) {
 			int newIndex = _currIndex + i;
 			// C# % keeps the sign of the dividend, so a negative result is moved back into
 			// 0..Count-1 below. For example, -7 % 5 = -2, which becomes 3.
-			newIndex %= (_previewsList.Count + 1 - 1);
+			newIndex %= _previewsList.Count;
 			if (newIndex < 0) {
-				newIndex = _previewsList.Count + 1 - 1 + newIndex;
+				newIndex = _previewsList.Count + newIndex;
 			}
 
 			UIRouletteGift tmpPreview = _previewsList [newIndex];
@@ -279,33 +279,33 @@ public class Roulette : MonoBehaviour {
 
 		_sumOfValues = 0;
 		NGUITools.DestroyChildren (randomRewardsGO.transform);
-		List<MyDictionary> list = _rouletteRewards [id].giftsRandomRewards;
-		for (int i = 0; i < list.Count; i++) {
+		List<MyDictionary> randomRewards = _rouletteRewards [id].giftsRandomRewards;
+		for (int i = 0; i < randomRewards.Count; i++) {
 			_currentRouletteGiftGO = NGUITools.AddChild(randomRewardsGO, rouletteSmallGiftPrefab);
 			_currentUIRouletteGift = _currentRouletteGiftGO.GetComponent<UIRouletteGift>();
 			_currentUIRouletteGift.Initialize();
-			if (list[i].ContainsKey("set")) {
-				_currentGiftSet = Sets.instance.GetItem (list [i] ["set"]);
+			if (randomRewards[i].ContainsKey("set")) {
+				_currentGiftSet = Sets.instance.GetItem (randomRewards [i] ["set"]);
 				_currentUIRouletteGift.Atlas = Sets.instance.atlases [(_currentGiftSet.id-1) / Sets.instance.setsOnOneAtlas];
 				_currentUIRouletteGift.SpriteName = _currentGiftSet.image;
 				_currentRouletteGiftGO.name = _currentGiftSet.name;
-			} else if (list[i].ContainsKey("item")) {
-				_currentGiftItem = Items.instance.GetItem(list[i]["item"]);
+			} else if (randomRewards[i].ContainsKey("item")) {
+				_currentGiftItem = Items.instance.GetItem(randomRewards[i]["item"]);
 				_currentUIRouletteGift.Atlas = Items.instance.atlases[(_currentGiftItem.id-1)/Items.instance.itemsOnOneAtlas];
 				_currentUIRouletteGift.SpriteName = _currentGiftItem.image;
 				_currentRouletteGiftGO.name = _currentGiftItem.name;
-			} else if (list[i].ContainsKey("treasure")) {
-				_currentGiftTreasure = Treasures.instance.GetTreasure(list[i]["treasure"]);
+			} else if (randomRewards[i].ContainsKey("treasure")) {
+				_currentGiftTreasure = Treasures.instance.GetTreasure(randomRewards[i]["treasure"]);
 				_currentUIRouletteGift.Atlas = Treasures.instance.atlases[(_currentGiftTreasure.id-1)/Treasures.instance.treasuresOnOneAtlas];
 				_currentUIRouletteGift.SpriteName = _currentGiftTreasure.image;
 				_currentRouletteGiftGO.name = _currentGiftTreasure.name;
 			}
-			_currentRouletteGiftGO.transform.GetChild (0).GetChild(1).GetComponent<UILabel>().text = "1 / " + list[i] ["chance"].ToString();
+			_currentRouletteGiftGO.transform.GetChild (0).GetChild(1).GetComponent<UILabel>().text = "1 / " + randomRewards[i] ["chance"].ToString();
 
 			// Each random gift adds a band of 1/chance. For example, chances 10 and 20 give key
 			// 0.1, then key 0.15.
-			_sumOfValues += (float)1 / (float)list[i] ["chance"];
-			winList.Add (_sumOfValues, list [i]);
+			_sumOfValues += 1f / randomRewards[i] ["chance"];
+			winList.Add (_sumOfValues, randomRewards [i]);
 
 		}
 		randomRewardsGO.GetComponent<UIGrid> ().Reposition ();
@@ -315,27 +315,27 @@ public class Roulette : MonoBehaviour {
 
 
 		NGUITools.DestroyChildren (regularGiftsGO.transform);
-		List<MyDictionary> list2 = _rouletteRewards [id].giftsRegular;
+		List<MyDictionary> regularGifts = _rouletteRewards [id].giftsRegular;
 
 		// The rest of the probability mass is split evenly among the regular gifts. With the 0.15
 		// above and 4 regular gifts, each gets 0.2125, so the keys end at 1.
-		float _chanceForRegularGifts = (1 - _sumOfValues) / list2.Count;
-		for (int i = 0; i < list2.Count; i++) {
+		float _chanceForRegularGifts = (1 - _sumOfValues) / regularGifts.Count;
+		for (int i = 0; i < regularGifts.Count; i++) {
 			_currentRouletteGiftGO = NGUITools.AddChild(regularGiftsGO, rouletteGiftPrefab);
 			_currentUIRouletteGift = _currentRouletteGiftGO.GetComponent<UIRouletteGift>();
 			_currentUIRouletteGift.Initialize();
-			if (list2[i].ContainsKey("set")) {
-				_currentGiftSet = Sets.instance.GetItem (list2 [i] ["set"]);
+			if (regularGifts[i].ContainsKey("set")) {
+				_currentGiftSet = Sets.instance.GetItem (regularGifts [i] ["set"]);
 				_currentUIRouletteGift.Atlas = Sets.instance.atlases [(_currentGiftSet.id - 1) / Sets.instance.setsOnOneAtlas];
 				_currentUIRouletteGift.SpriteName = _currentGiftSet.image;
 				_currentRouletteGiftGO.name = _currentGiftSet.name;
-			} else if (list2[i].ContainsKey("item")) {
-				_currentGiftItem = Items.instance.GetItem(list2[i]["item"]);
+			} else if (regularGifts[i].ContainsKey("item")) {
+				_currentGiftItem = Items.instance.GetItem(regularGifts[i]["item"]);
 				_currentUIRouletteGift.Atlas = Items.instance.atlases[(_currentGiftItem.id-1)/Items.instance.itemsOnOneAtlas];
 				_currentUIRouletteGift.SpriteName = _currentGiftItem.image;
 				_currentRouletteGiftGO.name = _currentGiftItem.name;
-			} else if (list2[i].ContainsKey("treasure")) {
-				_currentGiftTreasure = Treasures.instance.GetTreasure(list2[i]["treasure"]);
+			} else if (regularGifts[i].ContainsKey("treasure")) {
+				_currentGiftTreasure = Treasures.instance.GetTreasure(regularGifts[i]["treasure"]);
 				_currentUIRouletteGift.Atlas = Treasures.instance.atlases[(_currentGiftTreasure.id-1)/Treasures.instance.treasuresOnOneAtlas];
 				_currentUIRouletteGift.SpriteName = _currentGiftTreasure.image;
 				_currentRouletteGiftGO.name = _currentGiftTreasure.name;
@@ -344,7 +344,7 @@ public class Roulette : MonoBehaviour {
 			_sumOfValues += _chanceForRegularGifts;
 			// winList keys are floats. Two gifts that end on the same sum would collide on Add and
 			// throw.
-			winList.Add (_sumOfValues, list2 [i]);
+			winList.Add (_sumOfValues, regularGifts [i]);
 			// Only regular gifts go on the spinning strip, so strip indexes and regular-gift order
 			// must match.
 			_previewsList.Add(_currentUIRouletteGift);
@@ -374,7 +374,7 @@ public class Roulette : MonoBehaviour {
 				index++;
 			}
 
-			int index2 = 0;
+			int extraGiftIndex = 0;
 			if (_randNum < _additionalGiftsChanceEnd) {
 				// A random-reward hit also grants one regular gift, rolled only inside the regular
 				// range. That regular gift is the one the strip stops on.
@@ -384,7 +384,7 @@ public class Roulette : MonoBehaviour {
 						prizes.Add (winList [value]);
 						break;
 					}
-					index2++;
+					extraGiftIndex++;
 				}
 			}
 			if (prizes.Count <= 1) {
@@ -392,7 +392,7 @@ public class Roulette : MonoBehaviour {
 				// screen.
 				_startTargetDistance = (index - 3) * _screenWidth;
 			} else {
-				_startTargetDistance = (index2 - 3) * _screenWidth;
+				_startTargetDistance = (extraGiftIndex - 3) * _screenWidth;
 			}
 			// Three extra full laps are added so every spin travels a visible distance before it
 			// stops.
