@@ -93,11 +93,11 @@ public class InventoryItems : MonoBehaviour {
         // Ids start at 1 and each atlas holds a fixed number of sprites. For example, with 60 per
         // atlas, id 60 gives (59)/60 = 0 and id 61 gives 1.
         if (entity.GetType() == typeof(Set)) {
-            inventoryItemInfoSprite.GetComponent<UISprite>().atlas = (Sets.instance.atlases[(entity.id - 1) / Sets.instance.setsOnOneAtlas]);
+            inventoryItemInfoSprite.GetComponent<UISprite>().atlas = Sets.instance.atlases[(entity.id - 1) / Sets.instance.setsOnOneAtlas];
         } else if (entity.GetType() == typeof(Item)) {
-            inventoryItemInfoSprite.GetComponent<UISprite>().atlas = (Items.instance.atlases[(entity.id - 1) / Items.instance.itemsOnOneAtlas]);
+            inventoryItemInfoSprite.GetComponent<UISprite>().atlas = Items.instance.atlases[(entity.id - 1) / Items.instance.itemsOnOneAtlas];
         } else if (entity.GetType() == typeof(Treasure)) {
-            inventoryItemInfoSprite.GetComponent<UISprite>().atlas = (Treasures.instance.atlases[(entity.id - 1) / Treasures.instance.treasuresOnOneAtlas]);
+            inventoryItemInfoSprite.GetComponent<UISprite>().atlas = Treasures.instance.atlases[(entity.id - 1) / Treasures.instance.treasuresOnOneAtlas];
         }
 
         // A rarity string outside these eight names keeps the label's previous colour.
@@ -191,15 +191,15 @@ public class InventoryItems : MonoBehaviour {
 
             if (player.inventory[i].GetType() == typeof(Set)) {
                 _currentInventoryItemGO.GetComponent<UISprite>().atlas =
-                    (Sets.instance.atlases[(player.inventory[i].id - 1) / Sets.instance.setsOnOneAtlas]);
+                    Sets.instance.atlases[(player.inventory[i].id - 1) / Sets.instance.setsOnOneAtlas];
                 UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
             } else if (player.inventory[i].GetType() == typeof(Item)) {
                 _currentInventoryItemGO.GetComponent<UISprite>().atlas =
-                    (Items.instance.atlases[(player.inventory[i].id - 1) / Items.instance.itemsOnOneAtlas]);
+                    Items.instance.atlases[(player.inventory[i].id - 1) / Items.instance.itemsOnOneAtlas];
                 UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
             } else if (player.inventory[i].GetType() == typeof(Treasure)) {
                 _currentInventoryItemGO.GetComponent<UISprite>().atlas =
-                    (Treasures.instance.atlases[(player.inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas]);
+                    Treasures.instance.atlases[(player.inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas];
                 UIEventListener.Get(_currentInventoryItemGO).onClick += FullFillItemInfo;
             }
             _currentInventoryItemGO.GetComponent<UISprite>().spriteName = player.inventory[i].image;
@@ -347,13 +347,13 @@ public class InventoryItems : MonoBehaviour {
             Hashtable itemsHashtable = new Hashtable();
             itemsHashtable.Add("id", entity.id.ToString());
             if (entity is Set) {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Sets.instance.atlases[(entity.id - 1) / Sets.instance.setsOnOneAtlas]);
+                _currentInventoryItemGO.GetComponent<UISprite>().atlas = Sets.instance.atlases[(entity.id - 1) / Sets.instance.setsOnOneAtlas];
                 itemsHashtable.Add("type", "set");
             } else if (entity is Item) {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Items.instance.atlases[(entity.id - 1) / Items.instance.itemsOnOneAtlas]);
+                _currentInventoryItemGO.GetComponent<UISprite>().atlas = Items.instance.atlases[(entity.id - 1) / Items.instance.itemsOnOneAtlas];
                 itemsHashtable.Add("type", "item");
             } else if (entity is Treasure) {
-                _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Treasures.instance.atlases[(entity.id - 1) / Treasures.instance.treasuresOnOneAtlas]);
+                _currentInventoryItemGO.GetComponent<UISprite>().atlas = Treasures.instance.atlases[(entity.id - 1) / Treasures.instance.treasuresOnOneAtlas];
                 itemsHashtable.Add("type", "treasure");
             }
             _currentInventoryItemGO.GetComponent<UISprite>().spriteName = entity.image;
@@ -434,13 +434,13 @@ public class InventoryItems : MonoBehaviour {
                 itemsHashtable.Add("id", entity.id.ToString());
                 itemsHashtable.Add("count", "1");
                 if (entity is Set) {
-                    _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Sets.instance.atlases[(entity.id - 1) / Sets.instance.setsOnOneAtlas]);
+                    _currentInventoryItemGO.GetComponent<UISprite>().atlas = Sets.instance.atlases[(entity.id - 1) / Sets.instance.setsOnOneAtlas];
                     itemsHashtable.Add("type", "set");
                 } else if (entity is Item) {
-                    _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Items.instance.atlases[(entity.id - 1) / Items.instance.itemsOnOneAtlas]);
+                    _currentInventoryItemGO.GetComponent<UISprite>().atlas = Items.instance.atlases[(entity.id - 1) / Items.instance.itemsOnOneAtlas];
                     itemsHashtable.Add("type", "item");
                 } else if (entity is Treasure) {
-                    _currentInventoryItemGO.GetComponent<UISprite>().atlas = (Treasures.instance.atlases[(entity.id - 1) / Treasures.instance.treasuresOnOneAtlas]);
+                    _currentInventoryItemGO.GetComponent<UISprite>().atlas = Treasures.instance.atlases[(entity.id - 1) / Treasures.instance.treasuresOnOneAtlas];
                     itemsHashtable.Add("type", "treasure");
                 }
                 _currentInventoryItemGO.GetComponent<UISprite>().spriteName = entity.image;
@@ -475,13 +475,13 @@ public class InventoryItems : MonoBehaviour {
             itemsHashtable.Add("count", player.inventory[i].count.ToString());
             if (player.inventory[i] is Set) {
                 // Each entry's own tile, which the tile list keeps at the same index.
-                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = (Sets.instance.atlases[(player.inventory[i].id - 1) / Sets.instance.setsOnOneAtlas]);
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = Sets.instance.atlases[(player.inventory[i].id - 1) / Sets.instance.setsOnOneAtlas];
                 itemsHashtable.Add("type", "set");
             } else if (player.inventory[i] is Item) {
-                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = (Items.instance.atlases[(player.inventory[i].id - 1) / Items.instance.itemsOnOneAtlas]);
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = Items.instance.atlases[(player.inventory[i].id - 1) / Items.instance.itemsOnOneAtlas];
                 itemsHashtable.Add("type", "item");
             } else if (player.inventory[i] is Treasure) {
-                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = (Treasures.instance.atlases[(player.inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas]);
+                _inventoryItemsGO[i].GetComponent<UISprite>().atlas = Treasures.instance.atlases[(player.inventory[i].id - 1) / Treasures.instance.treasuresOnOneAtlas];
                 itemsHashtable.Add("type", "treasure");
             }
             _JSONInventory.Add(itemsHashtable);
@@ -506,6 +506,5 @@ public class InventoryItems : MonoBehaviour {
         _inventoryItemsGO = new List<GameObject>();
         _pages = null;
         _JSONInventory.Clear();
-        string json = MiniJSON.JsonEncode(_JSONRoot);
     }
 }

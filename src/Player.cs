@@ -398,7 +398,6 @@ public class Player : MonoBehaviour
 
     public void AddInventoryItemsOnScene()
     {
-        int columCount = 0;
         _inventoryItemsGO = new List<GameObject>();
         for (int i = 0; i < inventory.Count; i++)
         {       
@@ -459,7 +458,6 @@ public class Player : MonoBehaviour
             }
 
             _inventoryItemsGO.Add(_currentInventoryItemGO);
-            columCount++;
         }
     }
     
@@ -684,7 +682,6 @@ public class Player : MonoBehaviour
         NGUITools.DestroyChildren(inventoryItemsScrollView.transform);
         _inventoryItemsGO = new List<GameObject>();
         _JSONInventory.Clear();
-        string _json = MiniJSON.JsonEncode(_JSONRoot);
     }
 
     void Start()
