@@ -36,8 +36,7 @@ public class InventoryItemsPooler : MonoBehaviour {
                 }
                 CreatePage();
             }
-            GameObject pooledObject;
-            pooledObject = NGUITools.AddChild(_currentPage, pooledObjectsType);
+            GameObject pooledObject = NGUITools.AddChild(_currentPage, pooledObjectsType);
             pooledObject.name = i.ToString();
             active.Add(false);
             NGUITools.SetActive(pooledObject, false);
@@ -80,8 +79,7 @@ public class InventoryItemsPooler : MonoBehaviour {
             _currentPage = _pages[pooledObjects.Count / itemsOnOnePage];
             _currentPage.transform.parent = inventoryItemsScrollView.transform;
             _currentPage.transform.localPosition = new Vector3((pooledObjects.Count / itemsOnOnePage) * 1010, 0, 0);
-            GameObject pooledObject;
-            pooledObject = NGUITools.AddChild(_currentPage, pooledObjectsType);
+            GameObject pooledObject = NGUITools.AddChild(_currentPage, pooledObjectsType);
             NGUITools.SetActive(pooledObject, false);
             active.Add(true);
             pooledObjects.Add(pooledObject);

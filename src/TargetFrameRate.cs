@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using UnityEngine;
-
 public class TargetFrameRate : MonoBehaviour {
 	public int targetFrameRate = 60;
 
