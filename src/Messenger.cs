@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps event listeners under their event names, with the Callback delegates of DelegatesV4.
+/// Keeps event listeners under their event names, with the Callback delegates of Callback.cs.
 /// </summary>
 public static class Messenger
 {
